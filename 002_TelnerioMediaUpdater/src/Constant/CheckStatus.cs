@@ -1,0 +1,8 @@
+namespace Telnerio.Media.Updater.Constant
+{
+    public enum CheckStatus
+    {
+        UpToDate = 0,
+        Error
+    }
+}

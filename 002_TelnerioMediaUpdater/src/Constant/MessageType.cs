@@ -1,0 +1,10 @@
+namespace Telnerio.Media.Updater.Constant
+{
+    public enum MessageType
+    {
+        Info,
+        Success,
+        Warning,
+        Error
+    }
+}

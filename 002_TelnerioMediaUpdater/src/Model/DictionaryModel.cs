@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace Telnerio.Media.Updater.Model
+{
+    [Serializable]
+    public class DictionaryModel : ValidateModel
+    {
+        readonly Dictionary<string, object> keyValues = new Dictionary<string, object>();
+
+        protected object GetValue([CallerMemberName] string propertyName = "")
+        {
+            if (keyValues.TryGetValue(propertyName, out var value))
+            {
+                return value;
+            }
+            return null;
+        }
+
+        protected T GetValue<T>(T defaultValue, [CallerMemberName] string propertyName = "")
+        {
+            if (keyValues.TryGetValue(propertyName, out var value) && value is T)
+            {
+                T v = (T)value;
+                return v;
+            }
+            return defaultValue;
+        }
+
+        protected T GetValue<T>(Func<T> defaultFunc, [CallerMemberName] string propertyName = "")
+        {
+            if (keyValues.TryGetValue(propertyName, out var value) && value is T)
+            {
+                return (T)value;
+            }
+            return defaultFunc();
+        }
+
+        protected void SetValue(object value, [CallerMemberName] string propertyName = "")
+        {
+            var oldValue = GetValue(propertyName);
+            keyValues[propertyName] = value;
+            if (!Equals(oldValue, value))
+            {
+                OnPropertyChanged(propertyName);
+            }
+        }
+
+        protected string GetString([CallerMemberName] string propertyName = "")
+        {
+            return GetValue(propertyName) as string;
+        }
+
+        protected void SetString(string value, [CallerMemberName] string propertyName = "")
+        {
+            SetValue(value, propertyName);
+        }
+
+        protected bool GetBool([CallerMemberName] string propertyName = "")
+        {
+            return (GetValue(propertyName) as bool?).GetValueOrDefault();
+        }
+
+        protected bool GetBool(bool defaultion, [CallerMemberName] string propertyName = "")
+        {
+            var value = GetValue(propertyName) as bool?;
+            return value == null ? defaultion : value.GetValueOrDefault();
+        }
+
+        protected void SetBool(bool value, [CallerMemberName] string propertyName = "")
+        {
+            SetValue(value, propertyName);
+        }
+
+        protected int GetInt([CallerMemberName] string propertyName = "")
+        {
+            return (GetValue(propertyName) as int?).GetValueOrDefault();
+        }
+
+        protected int GetInt(int defaultValue, [CallerMemberName] string propertyName = "")
+        {
+            var value = GetValue(propertyName) as int?;
+            return value == null ? defaultValue : value.GetValueOrDefault();
+        }
+
+        protected void SetInt(int value, [CallerMemberName] string propertyName = "")
+        {
+            SetValue(value, propertyName);
+        }
+
+        protected long GetLong([CallerMemberName] string propertyName = "")
+        {
+            return (GetValue(propertyName) as long?).GetValueOrDefault();
+        }
+
+        protected void SetLong(long value, [CallerMemberName] string propertyName = "")
+        {
+            SetValue(value, propertyName);
+        }
+
+        protected float GetFloat([CallerMemberName] string propertyName = "")
+        {
+            return (GetValue(propertyName) as float?).GetValueOrDefault();
+        }
+
+        protected void SetFloat(float value, [CallerMemberName] string propertyName = "")
+        {
+            SetValue(value, propertyName);
+        }
+
+        protected double GetDouble([CallerMemberName] string propertyName = "")
+        {
+            return (GetValue(propertyName) as double?).GetValueOrDefault();
+        }
+
+        protected void SetDouble(double value, [CallerMemberName] string propertyName = "")
+        {
+            SetValue(value, propertyName);
+        }
+
+        protected DateTime GetDateTime([CallerMemberName] string propertyName = "")
+        {
+            var value = GetValue(propertyName) as DateTime?;
+            return value == null ? DateTime.MinValue : value.GetValueOrDefault();
+        }
+
+        protected DateTime GetDateTime(DateTime defaultValue, [CallerMemberName] string propertyName = "")
+        {
+            var value = GetValue(propertyName) as DateTime?;
+            return value == null ? defaultValue : value.GetValueOrDefault();
+        }
+
+        protected void SetDateTime(DateTime value, [CallerMemberName] string propertyName = "")
+        {
+            SetValue(value, propertyName);
+        }
+    }
+}
