@@ -111,6 +111,7 @@ namespace Telnerio.Media.Updater
             await Task.Run(() =>
             {
                 Model.Message = "正在移动文件...";
+                FileModified = true;
                 var backupFiles = new List<FileInfoPair>();
                 try
                 {

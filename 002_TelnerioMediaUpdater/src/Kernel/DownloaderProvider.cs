@@ -25,7 +25,7 @@ namespace Telnerio.Media.Updater.Kernel
         {
             var scheme = uri.Scheme;
 
-            if (scheme == Uri.UriSchemeHttp) return new HttpDownloader();
+            if (scheme == Uri.UriSchemeHttp) return new HttpDownloader(uri);
             if (scheme == Uri.UriSchemeFtp) return new FtpDownloader(uri);
 
             throw new Exception($"不支持的URL协议：{scheme}");
