@@ -1,0 +1,10 @@
+namespace Telnerio.Media.Libaray.Constant
+{
+    public enum MessageType
+    {
+        Info,
+        Success,
+        Warning,
+        Error
+    }
+}
