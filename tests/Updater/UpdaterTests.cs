@@ -127,6 +127,12 @@ namespace Telnerio.Media.Tests.Updater
         }
 
         [Fact]
+        public void DownloaderProviderRefusesOtherSchemes()
+        {
+            Assert.Throws<Exception>(() => new DownloaderProvider(new Uri("file:///tmp/info.xml")).GetDownloader());
+        }
+
+        [Fact]
         public void InfoXmlRoundTrip()
         {
             var info = NewInfo();
