@@ -113,6 +113,7 @@ namespace Telnerio.Media.Updater
                 Model.Message = "正在移动文件...";
                 FileModified = true;
                 var backupFiles = new List<FileInfoPair>();
+                var addedFiles = new List<FileInfo>();
                 try
                 {
                     foreach (var item in fileInfos)
@@ -131,12 +132,14 @@ namespace Telnerio.Media.Updater
                             backupFiles.Add(new FileInfoPair(backupFile, item.Dest));
                         }
                         File.Move(item.Temp.FullName, item.Dest.FullName);
+                        if (!backupFiles.Exists(b => b.Dest == item.Dest)) addedFiles.Add(item.Dest);
                     }
                 }
                 catch (Exception ex)
                 {
                     //回滚
                     Model.Message = $"移动文件时出错，正在恢复备份... {ex.GetMessage()}";
+                    var failed = new List<string>();
                     foreach (var item in backupFiles)
                     {
                         try
@@ -144,8 +147,15 @@ namespace Telnerio.Media.Updater
                             item.Dest.Delete();
                             File.Move(item.Temp.FullName, item.Dest.FullName);
                         }
-                        catch { }
+                        catch (Exception restoreEx) { failed.Add($"{item.Temp.FullName}（{restoreEx.Message}）"); }
                     }
+                    //未能恢复的备份文件保留，不在finally中删除
+                    backupFiles.Clear();
+                    foreach (var item in addedFiles.Concat(fileInfos.Select(f => f.Temp)))
+                    {
+                        try { item.Delete(); } catch { }
+                    }
+                    if (failed.Count > 0) throw new Exception($"移动文件时出错，以下备份未能恢复：{string.Join("；", failed)}", ex);
                     throw new Exception("移动文件时出错", ex);
                 }
                 finally
@@ -172,12 +182,21 @@ namespace Telnerio.Media.Updater
                 //创建临时文件
                 var tempFile = Path.GetTempFileName();
                 Model.Message = $"正在下载 {fi.Name}...";
-                //下载
-                await downloader.DownloadToFile(uri, tempFile, item.Compressed, (o, e) =>
+                //下载，失败时删除已创建的临时文件
+                try
                 {
-                    Model.Progress = e.ProgressPercentage;
-                    Model.TotalProgress = (100 * index + e.ProgressPercentage) / files.Count();
-                });
+                    await downloader.DownloadToFile(uri, tempFile, item.Compressed, (o, e) =>
+                    {
+                        Model.Progress = e.ProgressPercentage;
+                        Model.TotalProgress = (100 * index + e.ProgressPercentage) / files.Count();
+                    });
+                }
+                catch
+                {
+                    File.Delete(tempFile);
+                    fileInfos.ForEach(f => f.Temp.Delete());
+                    throw;
+                }
                 fi.Refresh();
                 fileInfos.Add(new FileInfoPair(new FileInfo(tempFile), fi));
                 index++;

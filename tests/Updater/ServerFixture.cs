@@ -9,12 +9,12 @@ using System.Threading;
 namespace Telnerio.Media.Tests.Updater
 {
     /// <summary>
-    /// Serves a temp folder on 127.0.0.1 over FTP (pyftpdlib, user "user", password "secret") and HTTP.
+    /// Serves a temp folder on 127.0.0.1 over FTP (pyftpdlib, user "user", password "se.cr-et!") and HTTP.
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
         public const string Account = "user";
-        public const string Password = "secret";
+        public const string Password = "se.cr-et!";
         readonly List<Process> servers = new List<Process>();
 
         public ServerFixture()

@@ -31,9 +31,16 @@ namespace Telnerio.Media.Updater.Kernel
             using (var mem = new MemoryStream())
             {
                 await this.client.ConnectAsync();
-                if (!await this.client.FileExistsAsync(this.path)) return null;
-                if (!await this.client.DownloadAsync(mem, this.path)) throw new Exception($"下载文件失败：{uri}");
-                return mem.ToArray();
+                try
+                {
+                    if (!await this.client.FileExistsAsync(this.path)) return null;
+                    if (!await this.client.DownloadAsync(mem, this.path)) throw new Exception($"下载文件失败：{uri}");
+                    return mem.ToArray();
+                }
+                finally
+                {
+                    await this.client.DisconnectAsync();
+                }
             }
         }
 
@@ -63,7 +70,7 @@ namespace Telnerio.Media.Updater.Kernel
         //给URL带参数：ftp://host/path?account=a&password=pw
         NameValueCollection GetQueryParams(string query)
         {
-            var reg = new Regex(@"[?&](\w+)=(\w+)");
+            var reg = new Regex(@"[?&](\w+)=([^&]*)");
             NameValueCollection pairs = new NameValueCollection();
             for (var m = reg.Match(query); m?.Success == true; m = m.NextMatch())
             {
