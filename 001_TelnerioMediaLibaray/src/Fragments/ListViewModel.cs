@@ -59,10 +59,10 @@ namespace Telnerio.Media.Libaray.Fragments
                 SetInt(value);
                 if (old != value)
                 {
-                    // If the first row of the current page would lie past PageTotal under the new
+                    // If the first row of a later page would lie at or past PageTotal under the new
                     // size, go back to the first page. Example: start 1, page 5, new size 20 gives
-                    // (5-1)*20 = 80; with PageTotal 50 the index resets to 1.
-                    if ((PageIndex - PageIndexStart) * value > PageTotal)
+                    // (5-1)*20 = 80; with PageTotal 50 or 80 the index resets to 1.
+                    if (PageIndex != PageIndexStart && (PageIndex - PageIndexStart) * value >= PageTotal)
                     {
                         PageIndex = PageIndexStart;
                     }
