@@ -29,7 +29,7 @@ namespace Telnerio.Media.Updater
         {
             if (Info.ForceUpdate)
             {
-                if (!DialogResult.HasValue || !DialogResult.Value) e.Cancel = true;
+                if (DialogResult != true) e.Cancel = true;
             }
             base.OnClosing(e);
         }

@@ -87,20 +87,8 @@ namespace Telnerio.Media.Updater
             //预先下载所有文件到临时目录，等下载完毕后才开始真正更新
             var files = Info.Files.Where(f =>
             {
-                var fil = GetDestFile(f);
-                bool change = false;
-                if (!fil.Exists)
-                {
-                    change = true;
-                }
-                else
-                {
-                    if (f.OverWrite && Md5Helper.MD5File(fil.FullName) != f.Hash)
-                    {
-                        change = true;
-                    }
-                }
-                return change;
+                var dest = GetDestFile(f);
+                return !dest.Exists || f.OverWrite && Md5Helper.MD5File(dest.FullName) != f.Hash;
             });
             var fileInfos = await DownloadFilesAsync(files);
             await MoveFilesAsync(fileInfos);

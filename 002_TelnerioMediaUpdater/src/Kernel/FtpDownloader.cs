@@ -72,7 +72,7 @@ namespace Telnerio.Media.Updater.Kernel
         {
             var reg = new Regex(@"[?&](\w+)=([^&]*)");
             NameValueCollection pairs = new NameValueCollection();
-            for (var m = reg.Match(query); m?.Success == true; m = m.NextMatch())
+            for (var m = reg.Match(query); m.Success; m = m.NextMatch())
             {
                 pairs[m.Result("$1")] = m.Result("$2");
             }

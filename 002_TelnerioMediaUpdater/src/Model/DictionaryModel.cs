@@ -22,8 +22,7 @@ namespace Telnerio.Media.Updater.Model
         {
             if (keyValues.TryGetValue(propertyName, out var value) && value is T)
             {
-                T v = (T)value;
-                return v;
+                return (T)value;
             }
             return defaultValue;
         }
@@ -62,10 +61,9 @@ namespace Telnerio.Media.Updater.Model
             return (GetValue(propertyName) as bool?).GetValueOrDefault();
         }
 
-        protected bool GetBool(bool defaultion, [CallerMemberName] string propertyName = "")
+        protected bool GetBool(bool defaultValue, [CallerMemberName] string propertyName = "")
         {
-            var value = GetValue(propertyName) as bool?;
-            return value == null ? defaultion : value.GetValueOrDefault();
+            return GetValue(propertyName) as bool? ?? defaultValue;
         }
 
         protected void SetBool(bool value, [CallerMemberName] string propertyName = "")
@@ -80,8 +78,7 @@ namespace Telnerio.Media.Updater.Model
 
         protected int GetInt(int defaultValue, [CallerMemberName] string propertyName = "")
         {
-            var value = GetValue(propertyName) as int?;
-            return value == null ? defaultValue : value.GetValueOrDefault();
+            return GetValue(propertyName) as int? ?? defaultValue;
         }
 
         protected void SetInt(int value, [CallerMemberName] string propertyName = "")
@@ -121,14 +118,12 @@ namespace Telnerio.Media.Updater.Model
 
         protected DateTime GetDateTime([CallerMemberName] string propertyName = "")
         {
-            var value = GetValue(propertyName) as DateTime?;
-            return value == null ? DateTime.MinValue : value.GetValueOrDefault();
+            return GetValue(propertyName) as DateTime? ?? DateTime.MinValue;
         }
 
         protected DateTime GetDateTime(DateTime defaultValue, [CallerMemberName] string propertyName = "")
         {
-            var value = GetValue(propertyName) as DateTime?;
-            return value == null ? defaultValue : value.GetValueOrDefault();
+            return GetValue(propertyName) as DateTime? ?? defaultValue;
         }
 
         protected void SetDateTime(DateTime value, [CallerMemberName] string propertyName = "")

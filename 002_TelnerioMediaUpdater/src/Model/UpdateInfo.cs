@@ -62,7 +62,7 @@ namespace Telnerio.Media.Updater.Model
         public virtual XDocument ToDocument()
         {
             XDeclaration xDeclaration = new XDeclaration("1.0", "utf-8", "yes");
-            XDocument xmlDoc = new XDocument(xDeclaration,
+            return new XDocument(xDeclaration,
                 new XElement("Update",
                     new XElement("AppName", AppName),
                     new XElement("Version", ServerVersion.ToString()),
@@ -87,12 +87,11 @@ namespace Telnerio.Media.Updater.Model
                     )
                 )
             );
-            return xmlDoc;
         }
 
-        public static UpdateInfo From(XDocument docment)
+        public static UpdateInfo From(XDocument document)
         {
-            var root = (docment.Root);
+            var root = document.Root;
             var info = new UpdateInfo
             {
                 AppName = root.Element("AppName").Value,
@@ -104,7 +103,7 @@ namespace Telnerio.Media.Updater.Model
                     Version = new Version(e.Element("Version").Value),
                     Date = DateTime.Parse(e.Element("Date").Value),
                     Force = bool.Parse(e.Element("Force").Value),
-                    Content = (e.Element("Content").Value)
+                    Content = e.Element("Content").Value
                 }).ToList(),
 
                 Files = root.Element("Files").Elements("File").Select(e => new UpdateFile

@@ -62,24 +62,24 @@ namespace Telnerio.Media.Updater.Model
 
         public void Validate(bool valid, string error, [CallerMemberName] string propertyName = null)
         {
-            if (valid == true)
+            if (valid)
             {
                 ClearError(propertyName);
                 return;
             }
 
-            SetError(propertyName, new[] { error });
+            SetError(propertyName, error);
         }
 
         public void Validate(Func<bool> valid, string error, [CallerMemberName] string propertyName = null)
         {
-            if (valid() == true)
+            if (valid())
             {
                 ClearError(propertyName);
                 return;
             }
 
-            SetError(propertyName, new[] { error });
+            SetError(propertyName, error);
         }
 
         public void Validate(Func<string>[] validates, [CallerMemberName] string propertyName = null)

@@ -47,8 +47,7 @@ namespace Telnerio.Media.Updater.Model
         {
             if (paramer is T)
             {
-                var value2 = (T)paramer;
-                value = value2;
+                value = (T)paramer;
                 return;
             }
 
