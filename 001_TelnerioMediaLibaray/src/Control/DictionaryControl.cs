@@ -44,8 +44,7 @@ namespace Telnerio.Media.Libaray.Control
                 }
             }
 
-            var def = defaultFunc();
-            return def;
+            return defaultFunc();
         }
 
         protected void SetValue(object value, [CallerMemberName] string propertyName = "")

@@ -31,7 +31,7 @@ namespace Telnerio.Media.Libaray.Fragments
                         case ModalIntent.View:
                             Title = "查看";
                             break;
-                    };
+                    }
                 }
             }
         }

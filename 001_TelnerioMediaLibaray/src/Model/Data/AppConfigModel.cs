@@ -105,7 +105,7 @@ namespace Telnerio.Media.Libaray.Model.Data
         {
             // The original name is kept because PropertyChanged must carry the property name, not
             // the encoded key.
-            var propertyName2 = propertyName;
+            var originalName = propertyName;
             if (encryptionLevel == EncryptionLevel.KeyAndValue)
             {
                 propertyName = ToBase64(propertyName);
@@ -115,7 +115,7 @@ namespace Telnerio.Media.Libaray.Model.Data
                 value = ToBase64(value);
             }
             SetCacheValue(propertyName, value);
-            OnPropertyChanged(propertyName2);
+            OnPropertyChanged(originalName);
         }
 
         /// <summary>
@@ -142,16 +142,16 @@ namespace Telnerio.Media.Libaray.Model.Data
             KeyAndValue = 20,
         }
 
-        protected string GetString(EncryptionLevel? encryption = default(EncryptionLevel?), [CallerMemberName]string propertyName = "") => GetValue(encryption ?? encryptionLevel, propertyName);
+        protected string GetString(EncryptionLevel? encryption = null, [CallerMemberName]string propertyName = "") => GetValue(encryption ?? encryptionLevel, propertyName);
 
-        protected void SetString(string value, EncryptionLevel? encryption = default(EncryptionLevel?), [CallerMemberName]string propertyName = "") => SetValue(value, encryption ?? encryptionLevel, propertyName);
+        protected void SetString(string value, EncryptionLevel? encryption = null, [CallerMemberName]string propertyName = "") => SetValue(value, encryption ?? encryptionLevel, propertyName);
 
         /// <summary>
         /// Only the exact lowercase "true" reads as true; "True" or "1" read as false.
         /// </summary>
-        protected bool GetBool(EncryptionLevel? encryption = default(EncryptionLevel?), [CallerMemberName]string propertyName = "") => GetValue(encryption ?? encryptionLevel, propertyName) == "true";
+        protected bool GetBool(EncryptionLevel? encryption = null, [CallerMemberName]string propertyName = "") => GetValue(encryption ?? encryptionLevel, propertyName) == "true";
 
-        protected void SetBool(bool value, EncryptionLevel? encryption = default(EncryptionLevel?), [CallerMemberName]string propertyName = "") => SetValue(value ? "true" : "false", encryption ?? encryptionLevel, propertyName);
+        protected void SetBool(bool value, EncryptionLevel? encryption = null, [CallerMemberName]string propertyName = "") => SetValue(value ? "true" : "false", encryption ?? encryptionLevel, propertyName);
 
         /// <summary>
         /// Empty entries are dropped, so "a;;b" reads as ["a", "b"]. An element containing ';'

@@ -88,7 +88,7 @@ namespace Telnerio.Media.Libaray.Model.Data
         /// </summary>
         protected bool GetBool([CallerMemberName]string propertyName = "") => GetValue(propertyName) as bool? ?? false;
 
-        protected bool GetBool(bool defaultion, [CallerMemberName]string propertyName = "") => GetValue(propertyName) as bool? ?? defaultion;
+        protected bool GetBool(bool defaultValue, [CallerMemberName]string propertyName = "") => GetValue(propertyName) as bool? ?? defaultValue;
 
         protected void SetBool(bool value, [CallerMemberName]string propertyName = "") => this.SetValue(value, propertyName);
 

@@ -52,7 +52,7 @@ namespace Telnerio.Media.Libaray.Model.Data
         }
         public IEnumerable<string> Errors => this.errors.SelectMany(e => e.Value);
 
-        public System.Collections.IEnumerable GetErrors(string propertyName)
+        public IEnumerable GetErrors(string propertyName)
         {
             // A null or blank name asks for every error, matching INotifyDataErrorInfo's
             // entity-level query.
